@@ -1,0 +1,59 @@
+// The start: it does the host's part and no more. It loads the plugin as the mod loader does, then plays
+// the game's part on one small level built through the stand-ins in stubs/, calling the game methods that
+// the plugin patches in the game's order. The plugin's log goes to standard output.
+using AIGraph;
+using BorkenCellGeoFix;
+using Enemies;
+using GTFO.API;
+using LevelGeneration;
+using Player;
+using UnityEngine;
+using UnityEngine.AI;
+
+var plugin = new Plugin();
+plugin.Load();
+
+// The level: one floor with one procedural dimension of one 64 m tile in the middle of a 3 x 3 grid.
+var floor = Builder.CurrentFloor = new GameObject("Floor").AddComponent<LG_Floor>();
+var dimension = new LG_Dimension { Grid = new LG_Grid(3) };
+floor.m_dimensions.Add(dimension);
+var zone = new LG_Zone();
+floor.allZones.Add(zone);
+var geomorph = new GameObject("geo_64x64_example_tile").AddComponent<LG_Geomorph>();
+geomorph.transform.parent = floor.transform;
+geomorph.m_zone = zone;
+geomorph.gameObject.AddComponent<AIG_GeomorphNodeVolume>();
+var nodeVolume = geomorph.gameObject.AddComponent<AIG_VoxelNodeVolume>();
+var area = new GameObject("Area A").AddComponent<LG_Area>();
+area.transform.parent = geomorph.transform;
+area.m_courseNode = new AIG_CourseNode { m_area = area, m_zone = zone, m_cullNode = new LG_CullNode() };
+area.CullBucket = new LG_CullBucket();
+geomorph.m_areas.Add(area);
+zone.m_areas.Add(area);
+var tile = new LG_Tile { m_geoRoot = geomorph };
+tile.AddCell(dimension.Grid.GetCell(1, 1));
+dimension.Tiles.Add(tile);
+var pillar = new GameObject("Pillar").AddComponent<LG_Pillar>();
+pillar.transform.parent = area.transform;
+var ladder = new GameObject("Ladder").AddComponent<LG_Ladder>();
+ladder.transform.parent = area.transform;
+
+// The game builds the level.
+new LG_LoadComplexDataSetResourcesJob().Build();
+new LG_SetupFloor().Build();
+NavMeshBuilder.UpdateNavMeshDataAsync(new NavMeshData(), new NavMeshBuildSettings(), new(), new Bounds());
+new LG_BuildPlugBaseJob().SpawnPlug();
+pillar.OnBuild();
+ladder.OnBuild();
+new LG_LateGeomorphScanJob { m_nodeVolume = nodeVolume }.Build();
+var jobData = new LG_BuildNodeVolumeJobData { vnv = nodeVolume };
+new LG_BuildNodeCluster().ConvertData(ref jobData);
+
+// The expedition starts, and one enemy chases a player.
+EventAPI.InvokeExpeditionStarted();
+var enemy = new EnemyAI { Target = new AgentTarget { m_agent = new PlayerAgent() } };
+enemy.m_enemyAgent.CourseNode = area.m_courseNode;
+var chase = new EB_InCombat_MoveToTarget { m_ai = enemy };
+enemy.m_behaviour.AddState(EB_States.InCombat_MoveToTarget, chase);
+enemy.m_behaviour.ChangeState(chase);
+chase.UpdateBehaviour();
