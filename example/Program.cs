@@ -1,7 +1,10 @@
 // The start: it does the host's part and no more. It loads the plugin as the mod loader does, then plays
 // the game's part on one small level built through the stand-ins in stubs/, calling the game methods that
 // the plugin patches in the game's order. The plugin's log goes to standard output.
+using System;
+using System.Linq;
 using AIGraph;
+using AssetShards;
 using BorkenCellGeoFix;
 using Enemies;
 using GTFO.API;
@@ -35,16 +38,35 @@ tile.AddCell(dimension.Grid.GetCell(1, 1));
 dimension.Tiles.Add(tile);
 var pillar = new GameObject("Pillar").AddComponent<LG_Pillar>();
 pillar.transform.parent = area.transform;
+new GameObject("c_pillar").AddComponent<BoxCollider>().transform.parent = pillar.transform;
 var ladder = new GameObject("Ladder").AddComponent<LG_Ladder>();
 ladder.transform.parent = area.transform;
+
+// The loaded mining complex, with one prefab that the floor setup edits.
+AssetShardManager.s_loadedManifests["Complex_Mining"] = new UnityEngine.Object { name = "Complex_Mining" };
+var refinery = new GameObject("geo_64x64_mining_refinery_JG_02");
+AssetShardManager.s_loadedAssetsLookup[
+    "ASSETS/ASSETPREFABS/COMPLEX/MINING/GEOMORPHS/REFINERY/GEO_64X64_MINING_REFINERY_JG_02.PREFAB"] = refinery;
+var marker = new GameObject("LG_PrefabSpawner_env_refinery_marker_ground_large_shallow_01 (63)")
+    .AddComponent<LG_PrefabSpawner>();
+marker.transform.parent = refinery.transform;
 
 // The game builds the level.
 new LG_LoadComplexDataSetResourcesJob().Build();
 new LG_SetupFloor().Build();
-NavMeshBuilder.UpdateNavMeshDataAsync(new NavMeshData(), new NavMeshBuildSettings(), new(), new Bounds());
+var navMesh = new NavMeshData();
+NavMeshBuilder.UpdateNavMeshDataAsync(navMesh, new NavMeshBuildSettings(), new(), new Bounds());
 new LG_BuildPlugBaseJob().SpawnPlug();
 pillar.OnBuild();
 ladder.OnBuild();
+Console.WriteLine($"refinery marker scale: {marker.transform.localScale}");
+var built = navMesh.lastBuildSettings;
+Console.WriteLine($"navmesh built with agent radius {built.agentRadius}, climb {built.agentClimb}, slope " +
+                  $"{built.agentSlope}, voxel size {built.voxelSize}, tile size {built.tileSize}");
+foreach (var each in dimension.Tiles)
+    Console.WriteLine($"{each.m_geoRoot.name} holds cells {string.Join(" ", each.m_cells.Select(c => $"({c.x}, {c.z})"))}");
+Console.WriteLine($"pillar collider on the block-graph layer: " +
+                  $"{pillar.GetComponentInChildren<Collider>().gameObject.layer == LayerManager.LAYER_DEFAULT_BLOCKGRAPH}");
 new LG_LateGeomorphScanJob { m_nodeVolume = nodeVolume }.Build();
 var jobData = new LG_BuildNodeVolumeJobData { vnv = nodeVolume };
 new LG_BuildNodeCluster().ConvertData(ref jobData);

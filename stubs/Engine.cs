@@ -425,15 +425,16 @@ namespace UnityEngine.AI
 
     public class NavMeshData : Object
     {
+        /// <summary>The settings of the last build into this data.</summary>
+        public NavMeshBuildSettings lastBuildSettings;
     }
 
     public static class NavMeshBuilder
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void UpdateNavMeshDataAsync(NavMeshData data, NavMeshBuildSettings buildSettings,
-            Il2CppSystem.Collections.Generic.List<NavMeshBuildSource> sources, Bounds localBounds)
-        {
-        }
+            Il2CppSystem.Collections.Generic.List<NavMeshBuildSource> sources, Bounds localBounds) =>
+            data.lastBuildSettings = buildSettings;
     }
 }
 
