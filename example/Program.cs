@@ -6,6 +6,7 @@ using System.Linq;
 using AIGraph;
 using AssetShards;
 using BorkenCellGeoFix;
+using Decals;
 using Enemies;
 using GTFO.API;
 using LevelGeneration;
@@ -41,6 +42,24 @@ pillar.transform.parent = area.transform;
 new GameObject("c_pillar").AddComponent<BoxCollider>().transform.parent = pillar.transform;
 var ladder = new GameObject("Ladder").AddComponent<LG_Ladder>();
 ladder.transform.parent = area.transform;
+var node = new GameObject("Ladder Node").AddComponent<AIG_SpecialTraversalNode>();
+node.transform.parent = area.transform;
+new GameObject("infested_blood_decal").AddComponent<Decal>().transform.parent = area.transform;
+var crate = new GameObject("prop_crate").AddComponent<BoxCollider>();
+crate.transform.parent = area.transform;
+
+// Past the tile's west edge: a rock, culled with the area, and a door.
+var props = new GameObject("Props");
+props.transform.parent = geomorph.transform;
+var rock = new GameObject("prop_rock");
+rock.transform.parent = props.transform;
+rock.transform.localPosition = new Vector3(-40f, 0f, 0f);
+rock.AddComponent<BoxCollider>();
+area.CullBucket.Renderers.Add(rock.AddComponent<MeshRenderer>());
+var door = new GameObject("Door_01");
+door.transform.parent = geomorph.transform;
+door.transform.localPosition = new Vector3(-40f, 0f, 10f);
+door.AddComponent<BoxCollider>();
 
 // The loaded mining complex, with one prefab that the floor setup edits.
 AssetShardManager.s_loadedManifests["Complex_Mining"] = new UnityEngine.Object { name = "Complex_Mining" };
@@ -68,6 +87,11 @@ foreach (var each in dimension.Tiles)
 Console.WriteLine($"pillar collider on the block-graph layer: " +
                   $"{pillar.GetComponentInChildren<Collider>().gameObject.layer == LayerManager.LAYER_DEFAULT_BLOCKGRAPH}");
 new LG_LateGeomorphScanJob { m_nodeVolume = nodeVolume }.Build();
+foreach (var (batch, jobs) in LG_Factory.s_injectedJobs)
+    Console.WriteLine($"queued in {batch}: {string.Join(", ", jobs.Select(j => j.GetType().Name))}");
+Console.WriteLine($"graph blocker: layer {crate.gameObject.layer}, name {crate.name}");
+Console.WriteLine($"past the tile's edge: rock destroyed {rock == null}, door kept {door != null}, " +
+                  $"rock left the cull bucket {area.CullBucket.Renderers.Count == 0}");
 var jobData = new LG_BuildNodeVolumeJobData { vnv = nodeVolume };
 new LG_BuildNodeCluster().ConvertData(ref jobData);
 

@@ -2032,9 +2032,6 @@ namespace BorkenCellGeoFix
 
                             for (var i = 0; i < meshes.Count; i++)
                             {
-                                // The count includes hits that are later kept, so the log reports
-                                // hits rather than deletions.
-                                objDeleted++;
                                 var col = meshes[i];
                                 var path = string.Join("/", (from t in col.transform.GetComponentsInParent<Transform>() select t.name).Reverse().ToArray());
                                 // Plug sides, doors, gates, interactions and map revealers are
@@ -2057,6 +2054,7 @@ namespace BorkenCellGeoFix
 
                                     if (col.gameObject != null) Destroy(col.gameObject);
                                     if (mesh.gameObject != null) Destroy(mesh.gameObject);
+                                    objDeleted++;
                                 }
                             }
                         }

@@ -387,9 +387,18 @@ namespace UnityEngine
 
     public static class Physics
     {
+        /// <summary>The enabled colliders on live, active objects whose world position lies inside the
+        /// axis-aligned box.</summary>
         public static Il2CppArrayBase<Collider> OverlapBox(Vector3 center, Vector3 halfExtents) =>
-            new(new List<Collider>());
+            new(GameObject.s_live.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components)
+                .OfType<Collider>().Where(c => c.enabled && Inside(c.transform.position - center, halfExtents))
+                .ToList());
 
+        private static bool Inside(Vector3 offset, Vector3 halfExtents) =>
+            Math.Abs(offset.x) <= halfExtents.x && Math.Abs(offset.y) <= halfExtents.y &&
+            Math.Abs(offset.z) <= halfExtents.z;
+
+        // Positions are computed when they are read, so there is nothing to sync.
         public static void SyncTransforms()
         {
         }

@@ -39,10 +39,12 @@ namespace BorkenCellGeoFix.Tests
             return root;
         }
 
+        /// <summary>A new object at its parent's origin.</summary>
         protected static GameObject Child(GameObject parent, string name)
         {
             var child = new GameObject(name);
             child.transform.parent = parent.transform;
+            child.transform.localPosition = Vector3.zero;
             return child;
         }
 
