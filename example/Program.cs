@@ -13,6 +13,7 @@ using LevelGeneration;
 using Player;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.Experimental.AI;
 
 var plugin = new Plugin();
 plugin.Load();
@@ -61,6 +62,15 @@ door.transform.parent = geomorph.transform;
 door.transform.localPosition = new Vector3(-40f, 0f, 10f);
 door.AddComponent<BoxCollider>();
 
+// A tall geomorph whose node volume stands over two floors, at 10 m and 20 m, and over nothing at x 3.
+var tall = new GameObject("geo_64x64_example_tall").AddComponent<LG_Geomorph>();
+tall.transform.parent = floor.transform;
+tall.gameObject.AddComponent<AIG_GeomorphNodeVolume>().m_sizeOverrideTransform = tall.transform;
+var tallVolume = tall.gameObject.AddComponent<AIG_VoxelNodeVolume>();
+(tallVolume.m_maxY, tallVolume.m_countX, tallVolume.m_countZ) = (40f, 4, 2);
+var walkable = new NavMeshQuery(new Bounds(new Vector3(1f, 10f, 1f), new Vector3(2f, 0f, 2f)),
+    new Bounds(new Vector3(2.5f, 20f, 1f), new Vector3(1f, 0f, 2f)));
+
 // The loaded mining complex, with one prefab that the floor setup edits.
 AssetShardManager.s_loadedManifests["Complex_Mining"] = new UnityEngine.Object { name = "Complex_Mining" };
 var refinery = new GameObject("geo_64x64_mining_refinery_JG_02");
@@ -92,8 +102,17 @@ foreach (var (batch, jobs) in LG_Factory.s_injectedJobs)
 Console.WriteLine($"graph blocker: layer {crate.gameObject.layer}, name {crate.name}");
 Console.WriteLine($"past the tile's edge: rock destroyed {rock == null}, door kept {door != null}, " +
                   $"rock left the cull bucket {area.CullBucket.Renderers.Count == 0}");
-var jobData = new LG_BuildNodeVolumeJobData { vnv = nodeVolume };
+var jobData = new LG_BuildNodeVolumeJobData
+{
+    vnv = tallVolume, nmQuerys = new[] { walkable }, nodeDatas = new NavMeshLocation[8 * 12],
+    nodeCounts = new byte[8], nodeLinks = new float[8 * 12 * 4]
+};
 new LG_BuildNodeCluster().ConvertData(ref jobData);
+Console.WriteLine($"node counts per column: {string.Join(" ", jobData.nodeCounts)}");
+foreach (var column in new[] { 0, 2 })
+    Console.WriteLine($"links of column {column}'s node at {jobData.nodeDatas[column * 12].position.y} m: " +
+                      string.Join(" ", jobData.nodeLinks[(column * 48)..(column * 48 + 4)]
+                          .Select(l => l == float.MinValue ? "none" : $"{l} m")));
 
 // The expedition starts, and one enemy chases a player.
 EventAPI.InvokeExpeditionStarted();

@@ -455,8 +455,10 @@ namespace UnityEngine.Experimental.AI
         Success
     }
 
+    /// <summary>Names one walkable floor of a query; the default names none.</summary>
     public struct PolygonId
     {
+        internal int m_floor;
     }
 
     public struct NavMeshLocation
@@ -465,19 +467,46 @@ namespace UnityEngine.Experimental.AI
         public PolygonId polygon;
     }
 
+    /// <summary>A query over the walkable floors that the game's side gives it, each a flat rectangle at a
+    /// height: a Bounds whose centre y is the height and whose x and z extents span the floor.</summary>
     public struct NavMeshQuery
     {
-        public NavMeshLocation MapLocation(Vector3 position, Vector3 extents, int agentTypeID, int areaMask) =>
-            default;
+        private readonly Bounds[] m_floors;
 
-        public bool IsValid(PolygonId polygon) => false;
+        public NavMeshQuery(params Bounds[] floors) => m_floors = floors;
 
+        /// <summary>The point nearest to position on the floors that cover its x and z and lie within
+        /// extents.y of its height.</summary>
+        public NavMeshLocation MapLocation(Vector3 position, Vector3 extents, int agentTypeID, int areaMask)
+        {
+            var location = new NavMeshLocation();
+            for (var i = 0; i < m_floors.Length; i++)
+            {
+                var height = m_floors[i].center.y;
+                if (Covers(m_floors[i], position) && Math.Abs(height - position.y) <= extents.y &&
+                    (!IsValid(location.polygon) || Math.Abs(height - position.y) < Math.Abs(location.position.y - position.y)))
+                    location = new NavMeshLocation
+                    {
+                        position = new Vector3(position.x, height, position.z),
+                        polygon = new PolygonId { m_floor = i + 1 }
+                    };
+            }
+            return location;
+        }
+
+        public bool IsValid(PolygonId polygon) => polygon.m_floor > 0 && polygon.m_floor <= m_floors.Length;
+
+        /// <summary>Hits when the target is not on the start's floor.</summary>
         public PathQueryStatus Raycast(out UnityEngine.AI.NavMeshHit hit, NavMeshLocation start,
             Vector3 targetPosition, int areaMask, Unity.Collections.NativeArray<float> costs)
         {
-            hit = default;
-            return PathQueryStatus.Failure;
+            var floor = m_floors[start.polygon.m_floor - 1];
+            hit = new UnityEngine.AI.NavMeshHit { hit = !Covers(floor, targetPosition) || targetPosition.y != floor.center.y };
+            return PathQueryStatus.Success;
         }
+
+        private static bool Covers(Bounds floor, Vector3 position) =>
+            Math.Abs(position.x - floor.center.x) <= floor.extents.x && Math.Abs(position.z - floor.center.z) <= floor.extents.z;
     }
 }
 
