@@ -6,6 +6,7 @@ using System.Linq;
 using AIGraph;
 using AssetShards;
 using BorkenCellGeoFix;
+using ChainedPuzzles;
 using Decals;
 using Enemies;
 using GTFO.API;
@@ -24,7 +25,7 @@ var dimension = new LG_Dimension { Grid = new LG_Grid(3) };
 floor.m_dimensions.Add(dimension);
 var zone = new LG_Zone();
 floor.allZones.Add(zone);
-var geomorph = new GameObject("geo_64x64_example_tile").AddComponent<LG_Geomorph>();
+var geomorph = new GameObject("geo_64x64_mining_dig_site_HA_01").AddComponent<LG_Geomorph>();
 geomorph.transform.parent = floor.transform;
 geomorph.m_zone = zone;
 geomorph.gameObject.AddComponent<AIG_GeomorphNodeVolume>();
@@ -41,13 +42,14 @@ dimension.Tiles.Add(tile);
 var pillar = new GameObject("Pillar").AddComponent<LG_Pillar>();
 pillar.transform.parent = area.transform;
 new GameObject("c_pillar").AddComponent<BoxCollider>().transform.parent = pillar.transform;
-var ladder = new GameObject("Ladder").AddComponent<LG_Ladder>();
-ladder.transform.parent = area.transform;
+new GameObject("Ladder").AddComponent<LG_Ladder>().transform.parent = area.transform;
 var node = new GameObject("Ladder Node").AddComponent<AIG_SpecialTraversalNode>();
 node.transform.parent = area.transform;
 new GameObject("infested_blood_decal").AddComponent<Decal>().transform.parent = area.transform;
 var crate = new GameObject("prop_crate").AddComponent<BoxCollider>();
 crate.transform.parent = area.transform;
+var ground = new GameObject("Area_Mesh_F_Ground").AddComponent<BoxCollider>();
+ground.transform.parent = area.transform;
 
 // Past the tile's west edge: a rock, culled with the area, and a door.
 var props = new GameObject("Props");
@@ -61,6 +63,17 @@ var door = new GameObject("Door_01");
 door.transform.parent = geomorph.transform;
 door.transform.localPosition = new Vector3(-40f, 0f, 10f);
 door.AddComponent<BoxCollider>();
+
+// The elevator's cargo cage, holding an item, and a bioscan whose zone ring is a pentagon.
+var cage = new GameObject("ElevatorCargoCage").AddComponent<ElevatorCargoCage>();
+cage.transform.position = new Vector3(3f, 0f, -20f);
+var item = new GameObject("Item").AddComponent<ItemCuller>();
+item.transform.parent = cage.transform;
+var bioscan = new GameObject("Bioscan").AddComponent<CP_Bioscan_Graphics>();
+bioscan.transform.parent = area.transform;
+var ring = new GameObject("Zone_Ring").AddComponent<MeshRenderer>();
+ring.transform.parent = bioscan.transform;
+ring.material.name = "Bioscan_Pentagon";
 
 // A tall geomorph whose node volume stands over two floors, at 10 m and 20 m, and over nothing at x 3.
 var tall = new GameObject("geo_64x64_example_tall").AddComponent<LG_Geomorph>();
@@ -80,14 +93,22 @@ var marker = new GameObject("LG_PrefabSpawner_env_refinery_marker_ground_large_s
     .AddComponent<LG_PrefabSpawner>();
 marker.transform.parent = refinery.transform;
 
+// The loaded tech complex, with a plug prefab that the floor setup gives a helper ladder.
+AssetShardManager.s_loadedManifests["Complex_Tech"] = new UnityEngine.Object { name = "Complex_Tech" };
+var plug = new GameObject("env_plug_8mheight_elev3m_tech_02");
+AssetShardManager.s_loadedAssetsLookup["ASSETS/ASSETPREFABS/COMPLEX/TECH/PLUGS/ENV_PLUG_8MHEIGHT_ELEV3M_TECH_02.PREFAB"] = plug;
+new GameObject("infront").transform.parent = plug.transform;
+
 // The game builds the level.
 new LG_LoadComplexDataSetResourcesJob().Build();
 new LG_SetupFloor().Build();
 var navMesh = new NavMeshData();
 NavMeshBuilder.UpdateNavMeshDataAsync(navMesh, new NavMeshBuildSettings(), new(), new Bounds());
 new LG_BuildPlugBaseJob().SpawnPlug();
+plug.transform.parent = area.transform;
 pillar.OnBuild();
-ladder.OnBuild();
+foreach (var each in floor.GetComponentsInChildren<LG_Ladder>())
+    each.OnBuild();
 Console.WriteLine($"refinery marker scale: {marker.transform.localScale}");
 var built = navMesh.lastBuildSettings;
 Console.WriteLine($"navmesh built with agent radius {built.agentRadius}, climb {built.agentClimb}, slope " +
@@ -116,6 +137,10 @@ foreach (var column in new[] { 0, 2 })
 
 // The expedition starts, and one enemy chases a player.
 EventAPI.InvokeExpeditionStarted();
+Console.WriteLine($"item culled with Area A: {item.m_node == area.m_courseNode.m_cullNode}, at {item.m_position}");
+foreach (var helper in floor.GetComponentsInChildren<Transform>(true))
+    if (helper.name.StartsWith("fd_was_here_lol") || helper.name == "bcgf_destroy_me")
+        Console.WriteLine($"helper {helper.name} under {helper.parent.name} active: {helper.gameObject.active}");
 var enemy = new EnemyAI { Target = new AgentTarget { m_agent = new PlayerAgent() } };
 enemy.m_enemyAgent.CourseNode = area.m_courseNode;
 var chase = new EB_InCombat_MoveToTarget { m_ai = enemy };

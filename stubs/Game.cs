@@ -201,9 +201,12 @@ namespace LevelGeneration
         public Transform m_topFloor;
         public bool m_enemyClimbingOnly;
 
+        /// <summary>Builds the ladder on its own object: its mesh and its collider.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnBuild()
         {
+            gameObject.AddComponent<MeshRenderer>();
+            gameObject.AddComponent<BoxCollider>();
         }
     }
 

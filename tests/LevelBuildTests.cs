@@ -139,17 +139,15 @@ namespace BorkenCellGeoFix.Tests
             var pillar = Root("Pillar").AddComponent<LG_Pillar>();
             var pillarCollider = Child(pillar.gameObject, "c_pillar").AddComponent<BoxCollider>();
             var helper = Root("bcgf_destroy_me").AddComponent<LG_Ladder>();
-            var helperRenderer = helper.gameObject.AddComponent<MeshRenderer>();
             var ladder = Root("Ladder").AddComponent<LG_Ladder>();
-            var ladderRenderer = ladder.gameObject.AddComponent<MeshRenderer>();
 
             pillar.OnBuild();
             helper.OnBuild();
             ladder.OnBuild();
 
             Assert.Equal(LayerManager.LAYER_DEFAULT_BLOCKGRAPH, pillarCollider.gameObject.layer);
-            Assert.False(helperRenderer.castShadows);
-            Assert.True(ladderRenderer.castShadows);
+            Assert.False(helper.GetComponent<MeshRenderer>().castShadows);
+            Assert.True(ladder.GetComponent<MeshRenderer>().castShadows);
         }
     }
 }
