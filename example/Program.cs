@@ -135,15 +135,27 @@ foreach (var column in new[] { 0, 2 })
                       string.Join(" ", jobData.nodeLinks[(column * 48)..(column * 48 + 4)]
                           .Select(l => l == float.MinValue ? "none" : $"{l} m")));
 
-// The expedition starts, and one enemy chases a player.
+// The expedition starts.
 EventAPI.InvokeExpeditionStarted();
 Console.WriteLine($"item culled with Area A: {item.m_node == area.m_courseNode.m_cullNode}, at {item.m_position}");
 foreach (var helper in floor.GetComponentsInChildren<Transform>(true))
     if (helper.name.StartsWith("fd_was_here_lol") || helper.name == "bcgf_destroy_me")
         Console.WriteLine($"helper {helper.name} under {helper.parent.name} active: {helper.gameObject.active}");
-var enemy = new EnemyAI { Target = new AgentTarget { m_agent = new PlayerAgent() } };
+
+// One enemy chases a player 30 m away, and a pouncer dashes at a player two course nodes away.
+Clock.Time = 100f;
+var enemy = new EnemyAI();
+enemy.Target = new AgentTarget { m_agent = new PlayerAgent { Position = new Vector3(0f, 0f, 30f), CourseNode = area.m_courseNode } };
 enemy.m_enemyAgent.CourseNode = area.m_courseNode;
-var chase = new EB_InCombat_MoveToTarget { m_ai = enemy };
-enemy.m_behaviour.AddState(EB_States.InCombat_MoveToTarget, chase);
-enemy.m_behaviour.ChangeState(chase);
-chase.UpdateBehaviour();
+enemy.m_behaviour.AddState(EB_States.InCombat_MoveToTarget, new EB_InCombat_MoveToTarget { m_ai = enemy });
+enemy.m_behaviour.ChangeState(EB_States.InCombat_MoveToTarget);
+enemy.m_behaviour.m_currentState.UpdateBehaviour();
+Console.WriteLine($"chaser: goal {enemy.NavmeshAgentGoal}, timer {enemy.m_behaviourData.m_mov_Timer} s, " +
+                  $"state {enemy.m_behaviour.m_currentState.GetType().Name}");
+var pouncer = new EnemyAI();
+pouncer.m_behaviour.AddState(EB_States.IdleOutCombat, new EB_StateBase { m_ai = pouncer });
+pouncer.m_behaviour.AddState(EB_States.InCombat_MoveToTarget, new EB_InCombat_MoveToTarget { m_ai = pouncer });
+pouncer.m_behaviour.ChangeState(EB_States.IdleOutCombat);
+pouncer.m_courseNavigation.m_lastTargetNodeDistance = 2;
+pouncer.m_behaviour.ChangeState(new EB_Dash_Pouncer { m_ai = pouncer, m_machine = pouncer.m_behaviour });
+Console.WriteLine($"pouncer: state after the dash {pouncer.m_behaviour.m_currentState.GetType().Name}");
