@@ -108,7 +108,8 @@ namespace UnityEngine
         public Il2CppArrayBase<T> GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            CollectInChildren(found, includeInactive);
+            if (includeInactive || activeInHierarchy)
+                CollectInChildren(found, includeInactive);
             return new Il2CppArrayBase<T>(found);
         }
 
@@ -255,7 +256,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public static Texture2D whiteTexture { get; } = new() { name = "UnityWhite" };
+        public static Texture2D whiteTexture { get; } = new();
     }
 
     public class Collider : Component
@@ -515,10 +516,7 @@ namespace Unity.Collections
     public enum Allocator
     {
         Invalid,
-        None,
-        Temp,
-        TempJob,
-        Persistent
+        TempJob
     }
 
     /// <summary>A buffer description only: nothing is allocated, so releasing it just clears it.</summary>
