@@ -46,8 +46,7 @@ namespace UnityEngine
 
         /// <summary>The first T on a live GameObject that is active in the hierarchy.</summary>
         public static T FindObjectOfType<T>() where T : Component =>
-            GameObject.s_live.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).OfType<T>()
-                .FirstOrDefault();
+            GameObject.ActiveComponents.OfType<T>().FirstOrDefault();
     }
 
     public enum PrimitiveType
@@ -76,6 +75,10 @@ namespace UnityEngine
 
         public Transform transform => (Transform)m_components[0];
         public GameObject gameObject => this;
+
+        /// <summary>The components of live objects that are active in the hierarchy, in creation order.</summary>
+        internal static IEnumerable<Component> ActiveComponents =>
+            s_live.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components);
 
         internal bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
@@ -391,9 +394,8 @@ namespace UnityEngine
         /// <summary>The enabled colliders on live, active objects whose world position lies inside the
         /// axis-aligned box.</summary>
         public static Il2CppArrayBase<Collider> OverlapBox(Vector3 center, Vector3 halfExtents) =>
-            new(GameObject.s_live.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components)
-                .OfType<Collider>().Where(c => c.enabled && Inside(c.transform.position - center, halfExtents))
-                .ToList());
+            new(GameObject.ActiveComponents.OfType<Collider>()
+                .Where(c => c.enabled && Inside(c.transform.position - center, halfExtents)).ToList());
 
         private static bool Inside(Vector3 offset, Vector3 halfExtents) =>
             Math.Abs(offset.x) <= halfExtents.x && Math.Abs(offset.y) <= halfExtents.y &&
