@@ -607,7 +607,7 @@ namespace BorkenCellGeoFix
                                     foreach (var prefabSpawner in transform.GetComponentsInChildren<LG_PrefabSpawner>())
                                     {
                                         if (prefabSpawner.name.Contains("Lab_Floor_a_400x400_01 (4)"))
-                                            transform.localPosition = transform.localPosition + new Vector3(0f, 0f, -0.1f);
+                                            prefabSpawner.transform.localPosition = prefabSpawner.transform.localPosition + new Vector3(0f, 0f, -0.1f);
                                     }
                             }
                         var kvp2List2 = AssetShardManager.s_loadedAssetsLookup.GetEnumerator();
@@ -1925,7 +1925,8 @@ namespace BorkenCellGeoFix
                                 enablecolloff = false;
                             if (name.Contains("geo_64x64_service_gardens_jg_01") && name.Contains("area c"))
                                 enablecolloff = false;
-                            if (name.Contains("geo_64x64_tech_lab_hub_sf_02") && name.Contains("blooddecal_02 (5)"))
+                            // A decal collider on a renderer's object was lowered in the renderer pass.
+                            if (name.Contains("geo_64x64_tech_lab_hub_sf_02") && name.Contains("blooddecal_02 (5)") && tCollider.GetComponent<MeshRenderer>() == null)
                                 tCollider.transform.localPosition += new Vector3(0f, -0.2f, 0f);
                             if (name.Contains("geo_32x32_elevator_shaft_mining_03") && name.Contains("storagewall_conc_4x6_a") && tCollider.transform.parent.localPosition == new Vector3(5.359f, 0f, -1.83f))
                                 tCollider.transform.parent.localScale += new Vector3(0.1f, 0f, 0f);
