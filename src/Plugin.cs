@@ -132,109 +132,108 @@ namespace BorkenCellGeoFix
                 Plugin.L?.LogInfo($"hacking the nodecluster vertical 64 meter limit on {jobdata.vnv.GetComponent<LG_Geomorph>().name} ..");
                 // Column samples start half a cell in from the corner offset, at the top of the
                 // volume.
-                var position = new Vector3(jobdata.vnv.m_cornerOffset.x + 0.5f, jobdata.vnv.m_maxY,
+                var columnOrigin = new Vector3(jobdata.vnv.m_cornerOffset.x + 0.5f, jobdata.vnv.m_maxY,
                     jobdata.vnv.m_cornerOffset.z + 0.5f);
-                var array = position;
+                var probe = columnOrigin;
                 var extents = new Vector3(0.25f, 1.5f, 0.25f);
                 // Walks the m_countX * m_countZ columns in row-major order with z as the fast
                 // index. Example: with countZ 3, column 7 is x 2, z 1, and its node slots start at
                 // 7 * 12 = 84.
-                for (var num23 = 0; num23 < jobdata.vnv.m_countX * jobdata.vnv.m_countZ; num23++)
+                for (var column = 0; column < jobdata.vnv.m_countX * jobdata.vnv.m_countZ; column++)
                 {
-                    var num24 = num23 / jobdata.vnv.m_countZ;
-                    var num25 = num23 % jobdata.vnv.m_countZ;
-                    array.Set(position.x + num24, jobdata.vnv.m_maxY, position.z + num25);
+                    var columnX = column / jobdata.vnv.m_countZ;
+                    var columnZ = column % jobdata.vnv.m_countZ;
+                    probe.Set(columnOrigin.x + columnX, jobdata.vnv.m_maxY, columnOrigin.z + columnZ);
                     // Each accepted hit must lie below the last one (the start is m_maxY + 1), so
                     // one column never stores the same floor twice.
-                    var num26 = jobdata.vnv.m_maxY + 1f;
-                    var num27 = 0;
-                    var num28 = num23 * 12;
+                    var maxHitY = jobdata.vnv.m_maxY + 1f;
+                    var hits = 0;
+                    var firstSlot = column * 12;
                     // Probes downward in 1 m steps, at most 256 probes. It stops at 12 nodes per
                     // column, the slot count per column, or when it drops below m_minY.
-                    for (var num29 = 0; num29 < 256; num29++)
+                    for (var probeStep = 0; probeStep < 256; probeStep++)
                     {
                         var navMeshLocation =
-                            jobdata.nmQuerys[0].MapLocation(array, extents, 0, -1);
+                            jobdata.nmQuerys[0].MapLocation(probe, extents, 0, -1);
                         if (jobdata.nmQuerys[0].IsValid(navMeshLocation.polygon) &&
-                            navMeshLocation.position.y < (double)num26)
+                            navMeshLocation.position.y < maxHitY)
                         {
-                            jobdata.nodeDatas[num28 + num27] = navMeshLocation;
+                            jobdata.nodeDatas[firstSlot + hits] = navMeshLocation;
                             // The next hit must be at least 0.5 m lower, and probing resumes from
                             // the floor just found.
-                            num26 = navMeshLocation.position.y - 0.5f;
-                            array.y = navMeshLocation.position.y;
-                            num27++;
-                            if (num27 == 12) break;
+                            maxHitY = navMeshLocation.position.y - 0.5f;
+                            probe.y = navMeshLocation.position.y;
+                            hits++;
+                            if (hits == 12) break;
                         }
 
-                        array.y -= 1f;
-                        if (array.y < (double)jobdata.vnv.m_minY)
+                        probe.y -= 1f;
+                        if (probe.y < jobdata.vnv.m_minY)
                             break;
                     }
 
                     // The count is stored as a byte; it is 12 at most here.
-                    jobdata.nodeCounts[num23] = (byte)num27;
+                    jobdata.nodeCounts[column] = (byte)hits;
                 }
                 Plugin.L?.LogInfo($"rerunning nodelinks on {jobdata.vnv.GetComponent<LG_Geomorph>().name} ..");
                 // Only four of the eight neighbour directions are probed. Each link is stored
                 // once, from the cell that owns it, and the mirrored directions are left to the
                 // other cell.
-                var int2 = new LG_BuildNodeCluster.Int2[4]
+                var directions = new LG_BuildNodeCluster.Int2[4]
                 {
                     new LG_BuildNodeCluster.Int2(-1, 1),
                     new LG_BuildNodeCluster.Int2(0, 1),
                     new LG_BuildNodeCluster.Int2(1, 1),
                     new LG_BuildNodeCluster.Int2(1, 0)
                 };
-                for (var index1 = 0; index1 < jobdata.vnv.m_countX * jobdata.vnv.m_countZ; ++index1)
+                for (var column = 0; column < jobdata.vnv.m_countX * jobdata.vnv.m_countZ; ++column)
                 {
-                    var nodeCount = jobdata.nodeCounts[index1];
+                    var nodeCount = jobdata.nodeCounts[column];
                     if (nodeCount >= 1)
                     {
-                        var num1 = index1 * 12;
-                        var num2 = index1 / jobdata.vnv.m_countZ;
-                        var num3 = index1 % jobdata.vnv.m_countZ;
-                        for (var index2 = 0; index2 < nodeCount; ++index2)
+                        var firstSlot = column * 12;
+                        var columnX = column / jobdata.vnv.m_countZ;
+                        var columnZ = column % jobdata.vnv.m_countZ;
+                        for (var nodeIndex = 0; nodeIndex < nodeCount; ++nodeIndex)
                         {
-                            var index3 = num1 + index2;
-                            var nodeData1 = jobdata.nodeDatas[index3];
+                            var slot = firstSlot + nodeIndex;
+                            var nodeData1 = jobdata.nodeDatas[slot];
                             // Nodes outside the volume's height range keep whatever link values
                             // they already had.
-                            if (!(nodeData1.position.y > (double)jobdata.vnv.m_maxY) &&
-                                !(nodeData1.position.y < (double)jobdata.vnv.m_minY))
+                            if (!(nodeData1.position.y > jobdata.vnv.m_maxY) &&
+                                !(nodeData1.position.y < jobdata.vnv.m_minY))
                             {
                                 // Four link slots per node, indexed in the same order as the
                                 // direction table.
-                                var num4 = index3 * 4;
+                                var firstLink = slot * 4;
                                 // A neighbour node counts as linkable only within 1.5 m above or
                                 // below this node.
-                                var num5 = nodeData1.position.y - 1.5f;
-                                var num6 = nodeData1.position.y + 1.5f;
-                                for (var index4 = 0; index4 < 4; ++index4)
+                                var minLinkY = nodeData1.position.y - 1.5f;
+                                var maxLinkY = nodeData1.position.y + 1.5f;
+                                for (var directionIndex = 0; directionIndex < 4; ++directionIndex)
                                 {
-                                    var int2_1 = int2[index4];
-                                    var num7 = num2 + int2_1.x;
-                                    var num8 = num3 + int2_1.y;
+                                    var direction = directions[directionIndex];
+                                    var neighbourX = columnX + direction.x;
+                                    var neighbourZ = columnZ + direction.y;
                                     // float.MinValue marks "no link" for this direction. It is
                                     // written even when the neighbour lies outside the grid.
-                                    var num9 = float.MinValue;
-                                    if (num7 > -1 && num8 > -1 && num7 < jobdata.vnv.m_countX &&
-                                        num8 < jobdata.vnv.m_countZ)
+                                    var linkY = float.MinValue;
+                                    if (neighbourX > -1 && neighbourZ > -1 && neighbourX < jobdata.vnv.m_countX &&
+                                        neighbourZ < jobdata.vnv.m_countZ)
                                     {
-                                        var num10 = num7 * jobdata.vnv.m_countZ + num8;
-                                        var num11 = num10 * 12;
-                                        var num12 = jobdata.nodeCounts[num10];
-                                        for (var index5 = 0; index5 < num12; ++index5)
+                                        var neighbour = neighbourX * jobdata.vnv.m_countZ + neighbourZ;
+                                        var neighbourFirstSlot = neighbour * 12;
+                                        var neighbourCount = jobdata.nodeCounts[neighbour];
+                                        for (var neighbourNode = 0; neighbourNode < neighbourCount; ++neighbourNode)
                                         {
-                                            var nodeData2 = jobdata.nodeDatas[num11 + index5];
-                                            var hit = new NavMeshHit();
+                                            var nodeData2 = jobdata.nodeDatas[neighbourFirstSlot + neighbourNode];
                                             // The cost buffer is built by setting its fields
                                             // directly and is released right after the raycast, on
                                             // every iteration.
                                             var costs = new NativeArray<float>()
                                                 { m_AllocatorLabel = Allocator.TempJob, m_Length = 1024576 };
                                             var pathQueryStatus =
-                                                jobdata.nmQuerys[0].Raycast(out hit,
+                                                jobdata.nmQuerys[0].Raycast(out var hit,
                                                     nodeData1, nodeData2.position,
                                                     LayerManager.MASK_NODE_LINKING,
                                                     costs);
@@ -244,17 +243,17 @@ namespace BorkenCellGeoFix
                                             // nothing, and its height is stored. Nodes at the
                                             // exact origin never link.
                                             if (nodeData1.position != Vector3.zero &&
-                                                nodeData2.position.y < (double)num6 &&
-                                                nodeData2.position.y > (double)num5 &&
+                                                nodeData2.position.y < maxLinkY &&
+                                                nodeData2.position.y > minLinkY &&
                                                 pathQueryStatus == UnityEngine.Experimental.AI.PathQueryStatus.Success && !hit.hit)
                                             {
-                                                num9 = nodeData2.position.y;
+                                                linkY = nodeData2.position.y;
                                                 break;
                                             }
                                         }
                                     }
 
-                                    jobdata.nodeLinks[num4 + index4] = num9;
+                                    jobdata.nodeLinks[firstLink + directionIndex] = linkY;
                                 }
                             }
                         }
