@@ -1254,7 +1254,7 @@ namespace BorkenCellGeoFix
                             if (name.Contains("floodways_02") && tCollider.name == "Cube" && tCollider.transform.parent.name.ToLower().Contains("center"))
                             {
                                 tCollider.transform.localScale = tCollider.transform.localScale + new Vector3(0.1f, 0f, 0f);
-                                tCollider.GetComponent<MeshRenderer>().material.color = (Vector4)new Vector4(0.38f, 0.38f, 0.38f, 1f);
+                                tCollider.GetComponent<MeshRenderer>().material.color = new Vector4(0.38f, 0.38f, 0.38f, 1f);
                             }
                             if (name.Contains("mining_dig_site_ha_01") && name.Contains("area_mesh_f_ground"))
                             {
@@ -1385,7 +1385,7 @@ namespace BorkenCellGeoFix
                             }
                             if (name.Contains("geo_64x64_service_floodways_vs_03_controlroom"))
                             {
-                                float yes = tCollider.transform.gameObject.GetComponentInParent<LG_Geomorph>().transform
+                                float geomorphY = tCollider.transform.gameObject.GetComponentInParent<LG_Geomorph>().transform
                                     .position.y;
                                 if (name.Contains("servicecorridor_wall"))
                                     enablecolloff = true;
@@ -1396,7 +1396,7 @@ namespace BorkenCellGeoFix
                                     GameObject w1 = GameObject.CreatePrimitive(PrimitiveType.Cylinder);
                                     w1.transform.parent = tCollider.transform.parent;
                                     w1.transform.localPosition = Vector3.zero;
-                                    w1.transform.position = new Vector3(tCollider.transform.position.x, yes, tCollider.transform.position.z);
+                                    w1.transform.position = new Vector3(tCollider.transform.position.x, geomorphY, tCollider.transform.position.z);
                                     w1.transform.localScale = new Vector3(6f, 0.03f, 6f);
                                     w1.transform.gameObject.layer = LayerManager.LAYER_NOCOLLISION_BLOCKGRAPH;
                                     w1.GetComponent<MeshRenderer>().enabled = false;
@@ -1445,7 +1445,7 @@ namespace BorkenCellGeoFix
                                 enablecolloff = true;
                             if (name.Contains("dimension_desert_mining_shaft"))
                             {
-                                var yee = tCollider.transform.gameObject.GetComponentInParent<LG_Geomorph>().transform
+                                var geomorphY = tCollider.transform.gameObject.GetComponentInParent<LG_Geomorph>().transform
                                     .position.y;
                                 if (name.Contains("pipe"))
                                 {
@@ -1453,7 +1453,7 @@ namespace BorkenCellGeoFix
                                     enablecolloff = false;
                                 }
                                 if (name.Contains("octagonwall") &&
-                                    tCollider.transform.position.y == yee - 7.5644f)
+                                    tCollider.transform.position.y == geomorphY - 7.5644f)
                                     tCollider.transform.gameObject.layer = LAYER_DEFAULT_BLOCKGRAPH;
                                 if (name.Contains("buildingpart_octagon_2x2x2") && tCollider.transform.localPosition ==
                                     new Vector3(8.472f, 0.081f, 13.451f))
@@ -1474,13 +1474,11 @@ namespace BorkenCellGeoFix
                                 }
                                 if (name.Contains("desert_cliff_bend_m_01"))
                                 {
-                                    float sus = tCollider.transform.gameObject.GetComponentInParent<LG_Geomorph>()
-                                        .transform.position.y;
-                                    if (tCollider.transform.parent.parent.position.y == sus + 5.7f ||
-                                        tCollider.transform.parent.parent.position.y == sus - 7.69f
-                                        || tCollider.transform.parent.parent.position.y == sus + 27.14f
-                                        || tCollider.transform.parent.parent.position.y > sus + 13f ||
-                                        tCollider.transform.parent.parent.position.y < sus - 28f)
+                                    if (tCollider.transform.parent.parent.position.y == geomorphY + 5.7f ||
+                                        tCollider.transform.parent.parent.position.y == geomorphY - 7.69f
+                                        || tCollider.transform.parent.parent.position.y == geomorphY + 27.14f
+                                        || tCollider.transform.parent.parent.position.y > geomorphY + 13f ||
+                                        tCollider.transform.parent.parent.position.y < geomorphY - 28f)
                                     {
                                         tCollider.transform.parent.parent.gameObject.layer = LAYER_DEFAULT;
                                         tCollider.gameObject.layer = LAYER_DEFAULT;
@@ -1644,7 +1642,7 @@ namespace BorkenCellGeoFix
                                 w3.transform.localScale = new Vector3(4f, 8f, 1f);
                                 w3.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
                                 w3.gameObject.layer = LayerManager.LAYER_DEFAULT;
-                                ((UnityEngine.Object)w3).name = "fd_was_here_lol";
+                                w3.name = "fd_was_here_lol";
                                 deletelist.Add(w3);
                                 GameObject ladderbox = tCollider.transform.parent.parent.AddChildGameObject("EnemyLadder");
                                 ladderbox.transform.localPosition = new Vector3(-7.3f, 0f, -1f);
