@@ -304,14 +304,14 @@ namespace BorkenCellGeoFix
                                               __instance.m_ai.Target.m_navigationPosition.y) >
                                     12)
                                 {
-                                    var diffrecent = Vector3.Distance(__instance.m_ai.m_enemyAgent.Position,
+                                    var enemyGateDistance = Vector3.Distance(__instance.m_ai.m_enemyAgent.Position,
                                         __instance.m_ai.m_enemyAgent.CourseNode.m_zone.m_sourceGate.m_position);
-                                    var diftarget = Vector3.Distance(__instance.m_ai.Target.m_position,
+                                    var targetGateDistance = Vector3.Distance(__instance.m_ai.Target.m_position,
                                         __instance.m_ai.m_enemyAgent.CourseNode.m_zone.m_sourceGate.m_position);
                                     // The enemy is below and the target is nearer the zone's
                                     // source gate, so the enemy is sent to that gate for 20 s.
                                     if (__instance.m_ai.m_enemyAgent.Position.y <
-                                        __instance.m_ai.Target.m_agent.Position.y && diftarget < diffrecent)
+                                        __instance.m_ai.Target.m_agent.Position.y && targetGateDistance < enemyGateDistance)
                                     {
                                         L?.LogInfo(
                                             "incombat_movetotarget debug: enemy has been pseudopos'ed UP");
@@ -325,7 +325,7 @@ namespace BorkenCellGeoFix
                                     // target. It is sent 27.5 m below the target tile's origin for
                                     // 20 s.
                                     if (__instance.m_ai.m_enemyAgent.Position.y >
-                                        __instance.m_ai.Target.m_agent.Position.y && diftarget > diffrecent)
+                                        __instance.m_ai.Target.m_agent.Position.y && targetGateDistance > enemyGateDistance)
                                     {
                                         L?.LogInfo(
                                             "incombat_movetotarget debug: enemy has been pseudopos'ed DOWN");
@@ -637,10 +637,10 @@ namespace BorkenCellGeoFix
                                             if (prefabCollider.sharedMesh == null)
                                             {
                                                 Mesh msh = null;
-                                                foreach (var prefabRenderer in prefabCollider.transform.parent.GetComponentsInChildren<MeshFilter>())
+                                                foreach (var prefabFilter in prefabCollider.transform.parent.GetComponentsInChildren<MeshFilter>())
                                                 {
-                                                    if (prefabRenderer.sharedMesh != null)
-                                                        msh = prefabRenderer.sharedMesh;
+                                                    if (prefabFilter.sharedMesh != null)
+                                                        msh = prefabFilter.sharedMesh;
                                                 }
                                                 if (msh != null)
                                                     prefabCollider.sharedMesh = msh;
